@@ -1,0 +1,27 @@
+using Microsoft.Xna.Framework;
+namespace DalteFen
+{
+    public static class LogicalPlayer
+    {
+        /// <summary>
+        /// Maps a logical gamer slot to its physical pad. The default is the identity mapping.
+        /// </summary>
+        public static PlayerIndex GetPlayerIndex(LogicalGamerIndex index)
+        {
+            return playerIndices[(int)index];
+        }
+
+        public static void SetPlayerIndex(LogicalGamerIndex gamerIndex, PlayerIndex playerIndex)
+        {
+            playerIndices[(int)gamerIndex] = playerIndex;
+        }
+
+        /// <summary>
+        /// Holds four entries. An index outside 0–3 throws.
+        /// </summary>
+        static readonly PlayerIndex[] playerIndices =
+        {
+			PlayerIndex.One, PlayerIndex.Two, PlayerIndex.Three, PlayerIndex.Four
+        };
+    }
+}
