@@ -752,7 +752,7 @@ namespace DalteFen
 
             _sceneLoader = new SceneLoader();
 
-            GuiSplashScreen splash = new GuiSplashScreen("data\\images\\splash.png");
+            SplashScreen splash = new SplashScreen("data\\images\\SplashGG");
 
             GUICanvas.Instance.SetContentControl(splash);
 
@@ -805,7 +805,7 @@ namespace DalteFen
     /// <summary>
     /// Fallback game that shows the message and stack trace of an exception. Back on pad one exits.
     /// </summary>
-    class CrashDebugGame : Game
+    class CrashDebugGame : Microsoft.Xna.Framework.Game
     {
 
         SpriteBatch spriteBatch;

@@ -10,8 +10,15 @@ namespace DalteFen
         /// </summary>
         public static void Main(string[] args)
         {
-            Game game = new Game();
-            game.Run();
+            try
+            {
+                Game game = new Game();
+                game.Run();
+            }
+            catch (System.Exception exception)
+            {
+                new CrashDebugGame(exception).Run();
+            }
         }
 
 
