@@ -34,16 +34,16 @@ namespace DalteFen.Tests
         /// <summary>
         /// A new game taken through the splash screens, the title and Start to the main menu.
         /// </summary>
-        public static Game StartToMainMenu()
+        public static Game StartToMainMenu(Game game = null)
         {
-            Game game = NewGame();
+            game = game ?? NewGame();
             game.Frames(2 * SplashFrames);
             game.Press("Pad.Start");
             game.Frames(3);
             return game;
         }
 
-        public static void Frames(this Game game, int count)
+        public static void Frames(this Microsoft.Xna.Framework.Game game, int count)
         {
             for (int i = 0; i < count; i++)
                 game.RunOneFrame();
@@ -52,7 +52,7 @@ namespace DalteFen.Tests
         /// <summary>
         /// Holds the named keys and buttons for one frame, then runs a frame with nothing held.
         /// </summary>
-        public static void Press(this Game game, params string[] names)
+        public static void Press(this Microsoft.Xna.Framework.Game game, params string[] names)
         {
             InputDevice.Press(names);
             game.RunOneFrame();
