@@ -68,7 +68,6 @@ namespace DalteFen
 
             GUIStyle transparent = new GUIStyle();
             transparent.IsOpaque = false;
-            string levelCost = "";
 
             _currentSelection = 0;
             numWorld = 0;
@@ -104,8 +103,23 @@ namespace DalteFen
 				_buyLevels = GamerClass.Instance.BoughtLevels;
 			}
 
+            GUITextStyle _cashStyle = new GUITextStyle();
+            _cashStyle.FontType = "data\\font\\MenuFont.spritefont";
+            _cashStyle.TextColor[CustomColor.ColorBase] = Color.Black;
+            _cashStyle.SizeToText = true;
+            _cashStyle.Alignment = TextAlignment.JustifyLeft;
+
+            cashText = new GUIText();
+            cashText.Name = "CashText";
+            cashText.Position = new Vector2(700,25);
+            cashText.Style = _cashStyle;
+            cashText.Text = "Cash: " + GamerClass.Instance.GamerCash;
+            cashText.Visible = true;
+            cashText.Folder = this;
+
 			for (int i = 0; i < Game.Instance.TotalLevels; i++)
             {
+                string levelCost = "";
                 /* Creates buttons with bitmaps of levels that the player has access to. Also adds level labels at the beginning
                  * of every row. Finally adds a delegate function to handle press event, and clears all default focus, assigning
                  * initial focus to first button object */
@@ -116,22 +130,6 @@ namespace DalteFen
                 levelPng.Position = new Vector2(56, 44);
                 levelPng.HorizSizing = HorizSizing.Center;
                 levelPng.VertSizing = VertSizing.Center;
-
-                GUITextStyle _cashStyle = new GUITextStyle();
-                _cashStyle.FontType = "data\\font\\MenuFont.spritefont";
-                _cashStyle.TextColor[CustomColor.ColorBase] = Color.Black;
-                _cashStyle.SizeToText = true;
-                _cashStyle.Alignment = TextAlignment.JustifyLeft;
-
-                // This runs inside the loop, so every pass replaces cashText. Only the last
-                // GUIText made is held by the field that OnSelected and ProcessTick update.
-                cashText = new GUIText();
-                cashText.Name = "CashText";
-                cashText.Position = new Vector2(700,25);
-                cashText.Style = _cashStyle;
-                cashText.Text = "Cash: " + GamerClass.Instance.GamerCash;
-                cashText.Visible = true;
-                cashText.Folder = this;
 
                 // Equals the count of leading bought levels, because it returns the index of the
                 // first unbought one. With 2 bought, levels up to CreditsLevel + 2 are open.
@@ -147,8 +145,6 @@ namespace DalteFen
                         // negative.
                         if (i == (Game.Instance.highestLevelCompleted + 1))
                         {
-                            // levelCost is declared outside the loop and never cleared. Every
-                            // button built after this one gets the same "Buy" text.
                             levelCost = "Buy: $" + _buyLevels[i - (Game.Instance.CreditsLevel + 1)].LevelCost;
                             levelPng.Bitmap = "data\\images\\Level_Button_locked.png";
                         }

@@ -4,6 +4,9 @@ using System.IO;
 using System.Reflection;
 using DalteFen;
 using EasyStorage;
+using GarageGames.Torque.Core;
+using GarageGames.Torque.GUI;
+using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -16,9 +19,53 @@ namespace DalteFen.Tests
     /// Drives the game as GameStarter starts it: a new Game, frames through RunOneFrame, input
     /// fed to the stand-in input device, saves in a folder of the test's own.
     /// </summary>
+    class Scene
+    {
+        public readonly string File;
+        public readonly T2DSceneGraph Graph = new T2DSceneGraph();
+        public readonly T2DSceneCamera Camera = new T2DSceneCamera { Name = "Camera" };
+        public readonly T2DSceneObject Dragon = new T2DSceneObject();
+        public readonly PlayerDragonActorComponent Player = new PlayerDragonActorComponent();
+        public readonly List<TorqueObject> Objects = new List<TorqueObject>();
+
+        public Scene(string file)
+        {
+            File = file;
+            Graph.Camera = Camera;
+            Camera.SceneGraph = Graph;
+            Dragon.SceneGraph = Graph;
+            Dragon.Components.AddComponent(Player);
+            Objects.Add(Camera);
+            Objects.Add(Dragon);
+        }
+
+        /// <summary>
+        /// Adds a scene object of the level with the given components.
+        /// </summary>
+        public T Add<T>(T sceneObject, params TorqueComponent[] components) where T : T2DSceneObject
+        {
+            sceneObject.SceneGraph = Graph;
+            foreach (TorqueComponent component in components)
+                sceneObject.Components.AddComponent(component);
+            Objects.Add(sceneObject);
+            return sceneObject;
+        }
+    }
+
     static class Driver
     {
         public const int SplashFrames = 8 * 60 + 2;
+
+        /// <summary>
+        /// The game runs from the folder where data/ is.
+        /// </summary>
+        static Driver()
+        {
+            string folder = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(folder, "data")))
+                folder = Path.GetDirectoryName(folder);
+            Directory.SetCurrentDirectory(folder);
+        }
 
         public static Game NewGame()
         {
@@ -27,6 +74,7 @@ namespace DalteFen.Tests
                 foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                     field.SetValue(null, null);
             }
+            Scenes.Clear();
             SharedSaveDevice.Folder = Path.Combine(Path.GetTempPath(), "daltefen-tests", Guid.NewGuid().ToString());
             return new Game();
         }
@@ -67,6 +115,37 @@ namespace DalteFen.Tests
         public static List<string> Lines
         {
             get { return Screen.Lines; }
+        }
+
+        /// <summary>
+        /// The canvas's content control, as the game set it.
+        /// </summary>
+        public static T Content<T>() where T : GUIControl
+        {
+            return (T)GUICanvas.Instance.ContentControl;
+        }
+
+        /// <summary>
+        /// Gives the scene loader, for every scene file, a new scene: a scene graph, its camera
+        /// named "Camera" and the player dragon, plus what the test adds.
+        /// </summary>
+        public static void GiveScenes(Action<Scene> add = null)
+        {
+            SceneLoader.SceneReader = file =>
+            {
+                Scene scene = new Scene(file);
+                if (add != null)
+                    add(scene);
+                Scenes.Add(scene);
+                return scene.Objects;
+            };
+        }
+
+        public static readonly List<Scene> Scenes = new List<Scene>();
+
+        public static Scene LastScene
+        {
+            get { return Scenes[Scenes.Count - 1]; }
         }
 
         public static string SaveFile(string gamertag)
