@@ -561,9 +561,9 @@ namespace DalteFen
                 highestLevelCompleted++;
             }
 
-            // For levels past the credits level, the bought-level index is levelCounter -
-            // creditsLevel + 1. For example, level 28 gives index 2.
-            if (levelCounter > creditsLevel && GamerClass.Instance.BoughtLevels[levelCounter - creditsLevel + 1].IsBought)
+            // For levels past the credits level, the next level's bought-level index is
+            // levelCounter - creditsLevel. For example, level 28 gives index 1, level 29.
+            if (levelCounter > creditsLevel && levelCounter + 1 < _totalLevels && GamerClass.Instance.BoughtLevels[levelCounter - creditsLevel].IsBought)
             {
                 levelCounter++;
                 _currentLevel = levelCounter;
@@ -677,9 +677,6 @@ namespace DalteFen
                 {
                     if (!_paused)
                     {
-                        // _paused is flipped to true here but not back. The level change then
-                        // rebuilds the screen.
-                        _paused = !_paused;
                         if (_Ixbebex.Alive == true)
                         {
                             _Ixbebex.Possess(new PlayerController());
@@ -695,7 +692,6 @@ namespace DalteFen
                 {
                     if (!_paused)
                     {
-                        _paused = !_paused;
                         if (_Ixbebex.Alive == true)
                         {
                             _Ixbebex.Possess(new PlayerController());

@@ -26,6 +26,9 @@ namespace DalteFen.Tests
         public readonly T2DSceneCamera Camera = new T2DSceneCamera { Name = "Camera" };
         public readonly T2DSceneObject Dragon = new T2DSceneObject();
         public readonly PlayerDragonActorComponent Player = new PlayerDragonActorComponent();
+        public readonly T2DSceneObject Required = new T2DSceneObject { Name = "Required" };
+        public readonly T2DSceneObject Egg = new T2DSceneObject { Name = "GoldenEgg" };
+        public readonly T2DSceneObject Cash = new T2DSceneObject { Name = "Cash" };
         public readonly List<TorqueObject> Objects = new List<TorqueObject>();
 
         public Scene(string file)
@@ -37,6 +40,17 @@ namespace DalteFen.Tests
             Dragon.Components.AddComponent(Player);
             Objects.Add(Camera);
             Objects.Add(Dragon);
+            Add(Required, new RequiredPickup());
+            Add(Egg, new GoldenEggCollectibleComponent());
+            Add(Cash, new CashPickup { cashValue = 40 });
+        }
+
+        /// <summary>
+        /// The dragon enters the pickup, as the engine's trigger tells it.
+        /// </summary>
+        public void Enter(T2DSceneObject pickup, T2DSceneObject who = null)
+        {
+            pickup.Components.FindComponent<GarageGames.Torque.PlatFramework.CollectibleComponent>().OnEnter(pickup, who ?? Dragon, null);
         }
 
         /// <summary>
@@ -146,6 +160,47 @@ namespace DalteFen.Tests
         public static Scene LastScene
         {
             get { return Scenes[Scenes.Count - 1]; }
+        }
+
+        /// <summary>
+        /// A new game started with the save, at the main menu, given scenes, in the level chosen
+        /// from the level select.
+        /// </summary>
+        public static Game StartLevel(SaveGameData save, int level, Action<Scene> add = null)
+        {
+            Game game = NewGame();
+            WriteSave(save);
+            StartToMainMenu(game);
+            GiveScenes(add);
+            game.Press("Enter");
+            for (int i = 0; i < level / 3; i++)
+                game.Press("Down");
+            for (int i = 0; i < level % 3; i++)
+                game.Press("Right");
+            game.Press("Enter");
+            return game;
+        }
+
+        /// <summary>
+        /// The dragon takes the required pickup and the golden egg, then 3 s pass.
+        /// </summary>
+        public static void FinishLevel(this Game game)
+        {
+            Scene scene = LastScene;
+            scene.Enter(scene.Required);
+            scene.Enter(scene.Egg);
+            game.Frames(3 * 60 + 2);
+        }
+
+        /// <summary>
+        /// Writes the player's save file as the game would find it.
+        /// </summary>
+        public static void WriteSave(SaveGameData data)
+        {
+            string path = SaveFile(Environment.UserName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (FileStream stream = File.Create(path))
+                new System.Xml.Serialization.XmlSerializer(typeof(SaveGameData)).Serialize(stream, data);
         }
 
         public static string SaveFile(string gamertag)

@@ -9,7 +9,7 @@ namespace DalteFen.Tests
         static Game StartToLevelSelect(SaveGameData save)
         {
             Game game = Driver.NewGame();
-            StartTests.WriteSave(save);
+            Driver.WriteSave(save);
             Driver.StartToMainMenu(game);
             game.Press("Enter");
             return game;
@@ -175,7 +175,7 @@ namespace DalteFen.Tests
         public void YourTimeShowsTheTotalTimeAndDeathsUntilEnter()
         {
             Game game = Driver.NewGame();
-            StartTests.WriteSave(new SaveGameData { completedBonus = true, totalTime = 3725450, totalDeaths = 1 });
+            Driver.WriteSave(new SaveGameData { completedBonus = true, totalTime = 3725450, totalDeaths = 1 });
             Driver.StartToMainMenu(game);
             PressTimes(game, "Down", 4);
 

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using GarageGames.Torque.GameUtil;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -11,17 +9,6 @@ namespace DalteFen.Tests
 {
     public class StartTests
     {
-        /// <summary>
-        /// Writes the player's save file as the game would find it.
-        /// </summary>
-        internal static void WriteSave(SaveGameData data)
-        {
-            string path = Driver.SaveFile(Environment.UserName);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (FileStream stream = File.Create(path))
-                new XmlSerializer(typeof(SaveGameData)).Serialize(stream, data);
-        }
-
         static string Focused()
         {
             return Driver.Lines.Single(l => l.StartsWith("button: > ")).Substring("button: > ".Length);
@@ -83,7 +70,7 @@ namespace DalteFen.Tests
         public void StartLoadsTheSignedInGamersSaveIntoTheMainMenu()
         {
             Game game = Driver.NewGame();
-            WriteSave(new SaveGameData { Level = 5, Cash = 120, completedBonus = true, totalDeaths = 3 });
+            Driver.WriteSave(new SaveGameData { Level = 5, Cash = 120, completedBonus = true, totalDeaths = 3 });
 
             Driver.StartToMainMenu(game);
 
@@ -135,7 +122,7 @@ namespace DalteFen.Tests
             Assert.Equal("Exit Game", Focused());
 
             game = Driver.NewGame();
-            WriteSave(new SaveGameData { completedBonus = true });
+            Driver.WriteSave(new SaveGameData { completedBonus = true });
             Driver.StartToMainMenu(game);
             for (int i = 0; i < 5; i++)
                 game.Press("Down");
