@@ -103,9 +103,9 @@ namespace DalteFen
                 _actor.Physics.VelocityY = -60f;
                 // Zero out the movement speed so the player can not quickly overcome the inherited velocity
                 _moveSpeed = Vector2.Zero;
-                // The Vector2(float) constructor fills both X and Y with warpDir.X * 65. For
-                // example, warpDir.X = -1 gives (-65, -65).
-                _inheritedVelocity = new Vector2(warpDir.X * 65f);
+                // Thrown away from the source along X; the lift is VelocityY's. For example,
+                // warpDir.X = -1 gives (-65, 0).
+                _inheritedVelocity = new Vector2(warpDir.X * 65f, 0f);
                 // Mark as in-air since we will not be on the ground
                 _onGround = false;
             }

@@ -448,7 +448,7 @@ namespace GarageGames.Torque.Sim
     {
         static readonly string[] Devices = { "keyboard", "gamepad0", "gamepad1", "gamepad2", "gamepad3" };
 
-        readonly List<InputMap> _maps = new List<InputMap>();
+        internal readonly List<InputMap> Maps = new List<InputMap>();
         HashSet<KeyValuePair<int, int>> _lastHeld = new HashSet<KeyValuePair<int, int>>();
 
         public static InputManager Instance { get; internal set; }
@@ -460,17 +460,17 @@ namespace GarageGames.Torque.Sim
 
         public void PushInputMap(InputMap map)
         {
-            _maps.Add(map);
+            Maps.Add(map);
         }
 
         public void PopInputMap(InputMap map)
         {
-            _maps.Remove(map);
+            Maps.Remove(map);
         }
 
         internal void Process()
         {
-            List<InputMap> maps = _maps.AsEnumerable().Reverse().ToList();
+            List<InputMap> maps = Maps.AsEnumerable().Reverse().ToList();
             foreach (InputMap map in maps)
                 map.ClearMove();
 
