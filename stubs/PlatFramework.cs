@@ -77,7 +77,7 @@ namespace GarageGames.Torque.PlatFramework
         protected float _armorModifier;
         protected Vector2 _moveSpeed;
         protected Vector2 _inheritedVelocity;
-        protected float _health = 100f;
+        float _health = 100f;
 
         internal Vector2 Direction;
         internal ActorController Controller;

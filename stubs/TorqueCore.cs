@@ -571,7 +571,6 @@ namespace GarageGames.Torque.XNA
     public class TorqueEngineComponent
     {
         readonly Game _game;
-        internal readonly List<Assembly> Assemblies = new List<Assembly>();
 
         internal TorqueEngineComponent(Game game)
         {
@@ -584,10 +583,11 @@ namespace GarageGames.Torque.XNA
 
         public SFXDevice SFXDevice { get; private set; }
 
-        public void RegisterAssembly(Assembly assembly)
-        {
-            Assemblies.Add(assembly);
-        }
+        /// <summary>
+        /// The engine reads scene files' types from registered assemblies; the stand-in's scenes
+        /// come from SceneLoader.SceneReader as objects, so there is nothing to look up.
+        /// </summary>
+        public void RegisterAssembly(Assembly assembly) { }
 
         public void Exit()
         {
