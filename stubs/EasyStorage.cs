@@ -11,8 +11,6 @@ namespace EasyStorage
 
     public enum SaveDeviceEventResponse
     {
-        Nothing,
-        Prompt,
         Force
     }
 

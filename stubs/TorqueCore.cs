@@ -148,7 +148,7 @@ namespace GarageGames.Torque.Core
             return true;
         }
 
-        public void Unregister(TorqueObject obj)
+        internal void Unregister(TorqueObject obj)
         {
             if (!Objects.Remove(obj))
                 return;
@@ -231,7 +231,7 @@ namespace GarageGames.Torque.Util
     {
         readonly T[] _items;
 
-        public ReadOnlyArray(T[] items)
+        internal ReadOnlyArray(T[] items)
         {
             _items = items;
         }
@@ -245,11 +245,7 @@ namespace GarageGames.Torque.Util
 
 namespace GarageGames.Torque.MathUtil
 {
-    public struct RectangleF
-    {
-        public Vector2 Point;
-        public Vector2 Extent;
-    }
+    public struct RectangleF { }
 }
 
 namespace GarageGames.Torque.Sim

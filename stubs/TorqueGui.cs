@@ -62,7 +62,6 @@ namespace GarageGames.Torque.GUI
 
         public Color this[CustomColor index]
         {
-            get { return _colors[index]; }
             set { _colors[index] = value; }
         }
     }
@@ -170,7 +169,7 @@ namespace GarageGames.Torque.GUI
         {
             if (!Visible)
                 return;
-            OnRender(offset + Position, new RectangleF { Point = offset + Position, Extent = Size });
+            OnRender(offset + Position, new RectangleF());
             foreach (GUIControl child in Children.ToArray())
                 child.Render(offset + Position);
         }

@@ -53,7 +53,7 @@ namespace GarageGames.Torque.T2D
 
     public class T2DSceneCamera : T2DSceneObject
     {
-        public T2DSceneObject MountedTo { get; private set; }
+        internal T2DSceneObject MountedTo { get; private set; }
 
         public bool IsMounted
         {
