@@ -266,14 +266,14 @@ namespace DalteFen
         }
 
         /// <summary>
-        /// The gamertag is read from the current player's signed-in gamer. If that player is not
-        /// signed in, the save cannot complete.
+        /// The gamertag is the one the player signed in with on the title screen, so the save
+        /// completes even if that player has signed out since.
         /// </summary>
         public void doSave(System.IO.Stream stream)
         {
             SaveGameData data;
             data = new SaveGameData();
-            data.PlayerName = Gamer.SignedInGamers[Game.Instance.CurrentPlayer].Gamertag;
+            data.PlayerName = signedInTag;
             data.Level = highestLevelCompleted;
             data.Cash = GamerClass.Instance.GamerCash;
             data.boughtLevels = GamerClass.Instance.BoughtLevels;
@@ -521,7 +521,7 @@ namespace DalteFen
             levelCounter = _currentLevel;
             levelCompleted = false;
             _Ixbebex.AllowRespawn = true;
-            device.Save("Save", Gamer.SignedInGamers[Game.Instance.CurrentPlayer].Gamertag + ".sav", doSave);
+            device.Save("Save", signedInTag + ".sav", doSave);
         }
         /// <summary>
         /// Builds BGM_1 to BGM_7. The random pick in OnSceneLoaded never chooses index 0.
@@ -602,7 +602,7 @@ namespace DalteFen
             {
                 LoadMainMenu(false);
             }
-            device.Save("Save", Gamer.SignedInGamers[Game.Instance.CurrentPlayer].Gamertag + ".sav", doSave);
+            device.Save("Save", signedInTag + ".sav", doSave);
         }
         #endregion
 

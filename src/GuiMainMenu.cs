@@ -268,15 +268,15 @@ namespace DalteFen
 
         private void onOption1_Select()
         {
-            // Progress is loaded from "<gamertag>.sav" before the level screen opens; this indexes
-            // SignedInGamers by CurrentPlayer, so that player must be signed in.
-            Game.StorageDevice.Load("Save", Gamer.SignedInGamers[Game.Instance.CurrentPlayer].Gamertag + ".sav", new EasyStorage.FileAction(Game.Instance.doLoad));
+            // Progress is loaded from "<gamertag>.sav" before the level screen opens, under the
+            // gamertag signed in on the title screen.
+            Game.StorageDevice.Load("Save", Game.Instance.SignedInTag + ".sav", new EasyStorage.FileAction(Game.Instance.doLoad));
             GUISelectLevel option1 = new GUISelectLevel();
             GUICanvas.Instance.SetContentControl(option1);
         }
         private void onOption2_Select()
         {
-            Game.StorageDevice.Load("Save", Gamer.SignedInGamers[Game.Instance.CurrentPlayer].Gamertag + ".sav", new EasyStorage.FileAction(Game.Instance.doLoad));
+            Game.StorageDevice.Load("Save", Game.Instance.SignedInTag + ".sav", new EasyStorage.FileAction(Game.Instance.doLoad));
             // Credits are played as a level, so the menu flag is cleared here.
             Game.Instance.loadLevel("Credits", 27);
             Game.Instance._inMenu = false;

@@ -115,14 +115,16 @@ namespace DalteFen
 
             if (gamer == null)
             {
-                // Without a signed-in gamer the sign-in guide is shown and GoodToGo stays
-                // unchanged for this tick.
-                Guide.ShowSignIn(1, false);
+                // Without a signed-in gamer the sign-in guide is shown, unless it is still up,
+                // and GoodToGo stays unchanged for this tick.
+                if (!Guide.IsVisible)
+                    Guide.ShowSignIn(1, false);
             }
                 
             else
             {
                 Game.Instance.GoodToGo = true;
+                Game.Instance.SignedInTag = gamer.Gamertag;
                 
             }
 

@@ -488,6 +488,14 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         internal static int MarketplaceShown;
 
+        /// <summary>
+        /// Sign-in closes the guide as soon as the profile is signed in, so it is never left up.
+        /// </summary>
+        public static bool IsVisible
+        {
+            get { return false; }
+        }
+
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
             for (int i = 0; i < paneCount; i++)

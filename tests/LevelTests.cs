@@ -50,6 +50,11 @@ namespace DalteFen.Tests
             float x = scene.Dragon.Position.X;
             game.Press("Right");
             Assert.True(scene.Dragon.Position.X > x);
+
+            Gamer.SignedInGamers[PlayerIndex.One] = null;
+            game.FinishLevel();
+            Assert.Equal("data\\levels\\Level_0-2.txscene", Driver.LastScene.File);
+            Assert.Contains("<Level>0</Level>", File.ReadAllText(Driver.SaveFile(Environment.UserName)));
         }
 
         [Fact]
