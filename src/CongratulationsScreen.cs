@@ -177,7 +177,8 @@ namespace DalteFen
             // ProcessTick.
             inputMap.BindCommand(keyboard, (int)Keys.Enter, null, OnScreenFinished);
 
-            InputManager.Instance.PushInputMap(inputMap.CloneInputMap());
+            InputMap = inputMap.CloneInputMap();
+            InputManager.Instance.PushInputMap(InputMap);
         }
 
         public virtual void ProcessTick(Move move, float elapsed)
@@ -209,6 +210,8 @@ namespace DalteFen
         public void OnScreenFinished()
         {
             ProcessList.Instance.ClearMoveManager(ProcessList.Instance.GetMoveManager(this));
+            InputManager.Instance.PopInputMap(InputMap);
+            ProcessList.Instance.RemoveObject(this);
 
             // Restarts the menu theme only if it stopped, so a track already playing is not
             // doubled.

@@ -390,10 +390,11 @@ namespace DalteFen
                 map.BindMove(deviceId, (int)Keys.Down, MoveMapTypes.Button, 5);
                 map.BindMove(deviceId, (int)Keys.Escape, MoveMapTypes.Button, 6);
             }
-            // Two clones are made. The manager holds one and the field keeps another, which is
-            // what gets popped later.
-            InputManager.Instance.PushInputMap(map.CloneInputMap());
+            // The map an earlier setup pushed is popped first. The clone pushed is the one the
+            // field keeps, which is what gets popped later.
+            InputManager.Instance.PopInputMap(InputMap);
             InputMap = map.CloneInputMap();
+            InputManager.Instance.PushInputMap(InputMap);
             canSelect = true;
         }
 
@@ -596,9 +597,11 @@ namespace DalteFen
             _levelChoices[0].OnSelectedDelegate();
         }
 
-        ~GUISelectLevel()
+        public override void OnRemoveFromFolder()
         {
+            base.OnRemoveFromFolder();
             InputManager.Instance.PopInputMap(InputMap);
+            ProcessList.Instance.RemoveObject(this);
         }
     }
 }

@@ -209,16 +209,16 @@ namespace DalteFen
             inputMap.BindMove(keyboard, (int)Keys.Up, MoveMapTypes.Button, 3);
             inputMap.BindMove(keyboard, (int)Keys.Down, MoveMapTypes.Button, 4);
 
-            // The menu keeps one clone and pushes another; OnRemoveFromFolder pops with the kept
-            // reference.
+            // The menu pushes the clone it keeps; OnRemoveFromFolder pops with that reference.
             InputMap = inputMap.CloneInputMap();
-            InputManager.Instance.PushInputMap(inputMap.CloneInputMap());
+            InputManager.Instance.PushInputMap(InputMap);
         }
 
         public override void OnRemoveFromFolder()
         {
             base.OnRemoveFromFolder();
             InputManager.Instance.PopInputMap(InputMap);
+            ProcessList.Instance.RemoveObject(this);
         }
 
         private void MoveDown()

@@ -157,9 +157,9 @@ namespace DalteFen
             playerMap.BindMove(InputManager.Instance.FindDevice("keyboard"), (int)Keys.Down, MoveMapTypes.Button, 2);
             playerMap.BindMove(InputManager.Instance.FindDevice("keyboard"), (int)Keys.Enter, MoveMapTypes.Button, 0);
             playerMap.BindMove(InputManager.Instance.FindDevice("keyboard"), (int)Keys.Escape, MoveMapTypes.Button, 3);
-            // A clone is pushed, so this method's playerMap is not the instance on the input
-            // stack.
-            InputManager.Instance.PushInputMap(playerMap.CloneInputMap());
+            // A clone is pushed and kept in InputMap, which OnRemoveFromFolder pops.
+            InputMap = playerMap.CloneInputMap();
+            InputManager.Instance.PushInputMap(InputMap);
 
             ProcessList.Instance.AddTickCallback(this);
         } 
