@@ -355,7 +355,7 @@ namespace DalteFen
         public void restartLevel()
         {
             restarting = true;
-            Instance.SceneLoader.Unload(levels.elementAt(levelCounter));
+            Instance.SceneLoader.UnloadLastScene();
             
         }
 
@@ -545,7 +545,7 @@ namespace DalteFen
             if (restarting)
             {
                 restarting = false;
-                base.SceneLoader.Load(levels[levelCounter]);
+                base.SceneLoader.Load(sceneFile);
                 return;
             }
             if (_gameIsOver)
@@ -704,7 +704,7 @@ namespace DalteFen
                     // OnSceneUnloaded then goes back to the menu.
                     lastLifeCount = 5;
                     _Ixbebex.Lives = 5;
-                    Game.Instance.SceneLoader.Unload(levels.elementAt(levelCounter));
+                    Game.Instance.SceneLoader.UnloadLastScene();
                     GamerClass.Instance.TempCash = 0;
                 }
                 else if (levelCompleted && levelCompletedAnimation)

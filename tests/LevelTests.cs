@@ -30,6 +30,20 @@ namespace DalteFen.Tests
             return GUICanvas.Instance.Dialogs.Contains(PauseMenu.Instance.GUI);
         }
 
+        /// <summary>
+        /// A new game at the main menu, with level 26 done, given scenes, in the Credits.
+        /// </summary>
+        static Game StartCredits()
+        {
+            Game game = Driver.NewGame();
+            Driver.WriteSave(new SaveGameData { Level = 26 });
+            Driver.StartToMainMenu(game);
+            Driver.GiveScenes();
+            game.Press("Down");
+            game.Press("Enter");
+            return game;
+        }
+
         [Fact]
         public void EnteringALevelShowsItsViewAndHudPlaysATrackRegistersTheDragonAndSaves()
         {
@@ -60,13 +74,7 @@ namespace DalteFen.Tests
         [Fact]
         public void CreditsFromTheMainMenuPlaysTheCreditsSceneAsLevel27()
         {
-            Game game = Driver.NewGame();
-            Driver.WriteSave(new SaveGameData { Level = 26 });
-            Driver.StartToMainMenu(game);
-            Driver.GiveScenes();
-            game.Press("Down");
-
-            game.Press("Enter");
+            Game game = StartCredits();
 
             Assert.Equal("data\\levels\\Credits.txscene", Driver.LastScene.File);
             Assert.Equal(27, game.LevelCounter);
@@ -126,6 +134,14 @@ namespace DalteFen.Tests
             Assert.False(Paused());
             game.Press("Enter");
             Assert.True(Paused());
+
+            game = StartCredits();
+            game.Press("Enter");
+            game.Press("Down");
+            game.Press("Enter");
+            Assert.Equal(2, Driver.Scenes.Count);
+            Assert.Equal("data\\levels\\Credits.txscene", Driver.LastScene.File);
+            Assert.True(Driver.LastScene.Player.IsPossessed);
         }
 
         [Fact]
@@ -287,6 +303,12 @@ namespace DalteFen.Tests
             Assert.Equal(0, GamerClass.Instance.TempCash);
             Assert.Equal(100, GamerClass.Instance.GamerCash);
             Assert.False(game.GameIsOver);
+
+            game = StartCredits();
+            Driver.LastScene.Player.Lives = 1;
+            Driver.LastScene.Player.Kill(null);
+            game.Frames(3 * 60 + 2);
+            Assert.Equal("GuiSelectLevel", Driver.Heading);
         }
 
         [Fact]
