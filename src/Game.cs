@@ -812,12 +812,12 @@ namespace DalteFen
             : base()
         {
             this.exception = exception;
-            Content.RootDirectory = "Content";
+            Content.RootDirectory = "data";
         }
 
         protected override void LoadContent()
         {
-            font = Content.Load<SpriteFont>("data\\font\\MenuFont.spritefont");
+            font = Content.Load<SpriteFont>("font\\MenuFont");
             spriteBatch = new SpriteBatch(GraphicsDevice);
         }
 

@@ -184,6 +184,7 @@ namespace DalteFen.Tests
             CrashDebugGame crash = new CrashDebugGame(exception);
             crash.RunOneFrame();
 
+            Assert.Equal("CrashDebugGame", Driver.Heading);
             Assert.Contains("**** CRASH LOG ****", Driver.Lines);
             Assert.Contains("Exception: " + exception.Message, Driver.Lines);
             Assert.Contains(Driver.Lines, l => l.StartsWith("Stack Trace:\n"));
