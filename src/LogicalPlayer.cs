@@ -1,6 +1,18 @@
 using Microsoft.Xna.Framework;
 namespace DalteFen
 {
+    /// <summary>
+    /// Zero-based values, matching the player index used to pick "gamepad" devices and signed-in
+    /// gamers.
+    /// </summary>
+    public enum LogicalGamerIndex
+    {
+        One = 0,
+        Two = 1,
+        Three = 2,
+        Four = 3
+    }
+
     public static class LogicalPlayer
     {
         /// <summary>
