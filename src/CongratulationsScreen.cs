@@ -41,15 +41,15 @@ namespace DalteFen
 
             GUITextStyle textStyle = new GUITextStyle();
             textStyle.FontType = "data\\font\\MenuFont.spritefont";
-            textStyle.TextColor[CustomColor.Normal] = Color.Black;
+            textStyle.TextColor[CustomColor.ColorBase] = Color.Black;
             textStyle.SizeToText = true;
-            textStyle.Alignment = TextAlignment.Center;
+            textStyle.Alignment = TextAlignment.JustifyCenter;
 
             GUITextStyle smallTextStyle = new GUITextStyle();
             smallTextStyle.FontType = "data\\font\\MenuFontSmall.spritefont";
-            smallTextStyle.TextColor[CustomColor.Normal] = Color.Black;
+            smallTextStyle.TextColor[CustomColor.ColorBase] = Color.Black;
             smallTextStyle.SizeToText = true;
-            smallTextStyle.Alignment = TextAlignment.Center;
+            smallTextStyle.Alignment = TextAlignment.JustifyCenter;
 
             GUIText title = new GUIText();
             title.Name = "TitleText";

@@ -47,9 +47,9 @@ namespace DalteFen
 
             GUITextStyle textStyle = new GUITextStyle();
             textStyle.FontType = "data\\font\\MenuFont.spritefont";
-            textStyle.TextColor[CustomColor.Normal] = Color.Black;
+            textStyle.TextColor[CustomColor.ColorBase] = Color.Black;
             textStyle.SizeToText = true;
-            textStyle.Alignment = TextAlignment.Left;
+            textStyle.Alignment = TextAlignment.JustifyLeft;
 
             GUIText title = new GUIText();
             title.Name = "TitleText";

@@ -31,7 +31,7 @@ namespace DalteFen
             MenuButtonStyle.TextColor[CustomColor.ColorHL] = Color.Black;
             MenuButtonStyle.TextColor[CustomColor.ColorNA] = Color.Silver;
             MenuButtonStyle.TextColor[CustomColor.ColorSEL] = new Color(217, 157, 237);
-            MenuButtonStyle.Alignment = TextAlignment.Right;
+            MenuButtonStyle.Alignment = TextAlignment.JustifyRight;
             // Needed for the button to take focus, which is what drives Selected.
             MenuButtonStyle.Focusable = true;
             Style = MenuButtonStyle;

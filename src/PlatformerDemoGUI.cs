@@ -46,11 +46,11 @@ namespace DalteFen
 
             GUITextStyle livesTextStyle = new GUITextStyle();
             livesTextStyle.FontType = "data\\font\\LivesFont";
-            livesTextStyle.TextColor[0] = Color.White;
+            livesTextStyle.TextColor[CustomColor.ColorBase] = Color.White;
             // Sized to the text and left-aligned, so extra digits grow rightward, away from the
             // icons.
             livesTextStyle.SizeToText = true;
-            livesTextStyle.Alignment = TextAlignment.Left;
+            livesTextStyle.Alignment = TextAlignment.JustifyLeft;
 
             _parent = new GUIControl();
             _parent.Style = doubleBufferedStyle;

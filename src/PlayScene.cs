@@ -74,17 +74,17 @@ namespace DalteFen
 
             GUITextStyle textStyle = new GUITextStyle();
             textStyle.FontType = "data\\font\\LivesFont";
-            textStyle.TextColor[CustomColor.Ready] = Color.White;
+            textStyle.TextColor[CustomColor.ColorBase] = Color.White;
             textStyle.SizeToText = true;
-            textStyle.Alignment = TextAlignment.Left;
+            textStyle.Alignment = TextAlignment.JustifyLeft;
 
             // A separate style from the lives text, so the cash text can be restyled without
             // affecting the lives text.
             GUITextStyle textStyle2 = new GUITextStyle();
             textStyle2.FontType = "data\\font\\LivesFont";
-            textStyle2.TextColor[CustomColor.Ready] = Color.White;
+            textStyle2.TextColor[CustomColor.ColorBase] = Color.White;
             textStyle2.SizeToText = true;
-            textStyle2.Alignment = TextAlignment.Left;
+            textStyle2.Alignment = TextAlignment.JustifyLeft;
 
             _livesText = new GUIText();
             _livesText.Name = "LivesText";

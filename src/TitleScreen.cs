@@ -49,9 +49,9 @@ namespace DalteFen
 
             GUITextStyle textStyle = new GUITextStyle();
             textStyle.FontType = "data\\font\\MenuFont.spritefont";
-            textStyle.TextColor[CustomColor.Ready] = Color.Black;
+            textStyle.TextColor[CustomColor.ColorBase] = Color.Black;
             textStyle.SizeToText = true;
-            textStyle.Alignment = TextAlignment.Left;
+            textStyle.Alignment = TextAlignment.JustifyLeft;
 
             pressStart = new GUIText();
             pressStart.Style = textStyle;

@@ -22,8 +22,6 @@ namespace GarageGames.Torque.GUI
 
     public enum CustomColor
     {
-        Normal,
-        Ready,
         ColorBase,
         ColorHL,
         ColorNA,
@@ -32,9 +30,6 @@ namespace GarageGames.Torque.GUI
 
     public enum TextAlignment
     {
-        Left,
-        Right,
-        Center,
         JustifyLeft,
         JustifyRight,
         JustifyCenter
