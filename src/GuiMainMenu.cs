@@ -67,57 +67,57 @@ namespace DalteFen
             title2.Visible = true;
             title2.Folder = this;
 
-            MyMenuButton option1 = new MyMenuButton("Credits", (int)ButtonID.CREDITS);
-            option1.Position = new Vector2(startX - 50, startY);
-            option1.Size = new Vector2(500, 70);
-            option1.Visible = true;
-            option1.Folder = this;
-            option1.ButtonText = "Credits";
-            option1.OnSelectedDelegate = onOption2_Select;
+            MyMenuButton creditsButton = new MyMenuButton("Credits", (int)ButtonID.CREDITS);
+            creditsButton.Position = new Vector2(startX - 50, startY);
+            creditsButton.Size = new Vector2(500, 70);
+            creditsButton.Visible = true;
+            creditsButton.Folder = this;
+            creditsButton.ButtonText = "Credits";
+            creditsButton.OnSelectedDelegate = onCredits_Select;
 
-            MyMenuButton option2 = new MyMenuButton("Select Level", (int)ButtonID.LEVELS);
-            option2.Position = new Vector2(startX - 50, startY - 75);
-            option2.Size = new Vector2(500, 70);
-            option2.Visible = true;
-            option2.Folder = this;
-            option2.OnSelectedDelegate = onOption1_Select;
+            MyMenuButton levelsButton = new MyMenuButton("Select Level", (int)ButtonID.LEVELS);
+            levelsButton.Position = new Vector2(startX - 50, startY - 75);
+            levelsButton.Size = new Vector2(500, 70);
+            levelsButton.Visible = true;
+            levelsButton.Folder = this;
+            levelsButton.OnSelectedDelegate = onLevels_Select;
 
-            MyMenuButton option3 = new MyMenuButton("How to Play", (int)ButtonID.CONTROLS);
-            option3.Position = new Vector2(startX - 50, startY + 75);
-            option3.Size = new Vector2(500, 70);
-            option3.Visible = true;
-            option3.Folder = this;
-            option3.OnSelectedDelegate = onOption3_Select;
+            MyMenuButton controlsButton = new MyMenuButton("How to Play", (int)ButtonID.CONTROLS);
+            controlsButton.Position = new Vector2(startX - 50, startY + 75);
+            controlsButton.Size = new Vector2(500, 70);
+            controlsButton.Visible = true;
+            controlsButton.Folder = this;
+            controlsButton.OnSelectedDelegate = onControls_Select;
 
-            MyMenuButton option4 = new MyMenuButton("Exit Game", (int)ButtonID.QUIT);
-            option4.Position = new Vector2(startX - 50, startY + 150);
-            option4.Size = new Vector2(500, 70);
-            option4.Visible = true;
-            option4.Folder = this;
-            option4.OnSelectedDelegate = onOption4_Select;
+            MyMenuButton quitButton = new MyMenuButton("Exit Game", (int)ButtonID.QUIT);
+            quitButton.Position = new Vector2(startX - 50, startY + 150);
+            quitButton.Size = new Vector2(500, 70);
+            quitButton.Visible = true;
+            quitButton.Folder = this;
+            quitButton.OnSelectedDelegate = onQuit_Select;
 
-            MyMenuButton option5 = new MyMenuButton("Your time", (int)ButtonID.TIME);
-            option5.Position = new Vector2(startX - 50, startY + 225);
-            option5.Size = new Vector2(500, 70);
+            MyMenuButton timeButton = new MyMenuButton("Your time", (int)ButtonID.TIME);
+            timeButton.Position = new Vector2(startX - 50, startY + 225);
+            timeButton.Size = new Vector2(500, 70);
 
             if (GamerClass.Instance.CompletedBonus)
             {
-                option5.Visible = true;
+                timeButton.Visible = true;
             }
             else
             {
-                option5.Visible = false;
+                timeButton.Visible = false;
             }
-            option5.Folder = this;
-            option5.OnSelectedDelegate = onOption5_Select;
+            timeButton.Folder = this;
+            timeButton.OnSelectedDelegate = onTime_Select;
 
             // The list order, not the creation order, defines navigation: index 0 is "Select
-            // Level" (option2), then Credits, How to Play, Exit Game, and the time entry last.
-            _buttons.Add(option2);
-            _buttons.Add(option1);
-            _buttons.Add(option3);
-            _buttons.Add(option4);
-            _buttons.Add(option5);
+            // Level" (levelsButton), then Credits, How to Play, Exit Game, and the time entry last.
+            _buttons.Add(levelsButton);
+            _buttons.Add(creditsButton);
+            _buttons.Add(controlsButton);
+            _buttons.Add(quitButton);
+            _buttons.Add(timeButton);
 
             for (int i = 0; i < _buttons.Count; i++)
                 _buttons[i].OnLoseFocus(null);
@@ -266,15 +266,15 @@ namespace DalteFen
             }
         }
 
-        private void onOption1_Select()
+        private void onLevels_Select()
         {
             // Progress is loaded from "<gamertag>.sav" before the level screen opens, under the
             // gamertag signed in on the title screen.
             Game.StorageDevice.Load("Save", Game.Instance.SignedInTag + ".sav", new EasyStorage.FileAction(Game.Instance.doLoad));
-            GUISelectLevel option1 = new GUISelectLevel();
-            GUICanvas.Instance.SetContentControl(option1);
+            GUISelectLevel selectLevel = new GUISelectLevel();
+            GUICanvas.Instance.SetContentControl(selectLevel);
         }
-        private void onOption2_Select()
+        private void onCredits_Select()
         {
             Game.StorageDevice.Load("Save", Game.Instance.SignedInTag + ".sav", new EasyStorage.FileAction(Game.Instance.doLoad));
             // Credits are played as a level, so the menu flag is cleared here.
@@ -282,18 +282,18 @@ namespace DalteFen
             Game.Instance._inMenu = false;
         }
 
-        private void onOption3_Select()
+        private void onControls_Select()
         {
-            Controls option3 = new Controls("data\\images\\controls");
-            GUICanvas.Instance.SetContentControl(option3);
+            Controls controls = new Controls("data\\images\\controls");
+            GUICanvas.Instance.SetContentControl(controls);
         }
 
-        private void onOption4_Select()
+        private void onQuit_Select()
         {
             TorqueEngineComponent.Instance.Exit();
         }
 
-        private void onOption5_Select()
+        private void onTime_Select()
         {
             CongratulationsScreen cs = new CongratulationsScreen();
             GUICanvas.Instance.SetContentControl(cs);

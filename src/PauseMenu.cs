@@ -85,48 +85,48 @@ namespace DalteFen
             buttonStyle.Focusable = true;
 
             // Create our 'Resume' button
-            MyMenuButton startButton = new MyMenuButton("Resume", 0);
-            startButton.Style = buttonStyle;
+            MyMenuButton resumeButton = new MyMenuButton("Resume", 0);
+            resumeButton.Style = buttonStyle;
             // The buttons are spaced 75 apart vertically, starting 150 above yCoord (height/2 -
             // 25). For example, a 600-pixel viewport gives y values of 125, 200, 275 and 350.
-            startButton.Position = new Vector2(xCoord - 50, yCoord - 150);
-            startButton.Size = new Vector2(500, 70);
-            startButton.Visible = true;
-            startButton.Folder = _parent;
-            startButton.ButtonText = "Resume";
+            resumeButton.Position = new Vector2(xCoord - 50, yCoord - 150);
+            resumeButton.Size = new Vector2(500, 70);
+            resumeButton.Visible = true;
+            resumeButton.Folder = _parent;
+            resumeButton.ButtonText = "Resume";
             // Resume starts focused, matching the initial _currentSelection of 0.
-            startButton.OnGainFocus(null);
-            startButton.OnSelectedDelegate = onOption1_Select;
+            resumeButton.OnGainFocus(null);
+            resumeButton.OnSelectedDelegate = onResume_Select;
             // Add right now, so we dont have to worry about remembering!
-            _choices.Add(startButton);
+            _choices.Add(resumeButton);
 
             // Create our 'Restart Level' button
-            MyMenuButton exitButton = new MyMenuButton("Restart Level", 1);
-            exitButton.Style = buttonStyle;
-            exitButton.Position = new Vector2(xCoord - 50, yCoord - 75);
-            exitButton.Size = new Vector2(500, 70);
-            exitButton.Visible = true;
-            exitButton.Folder = _parent;
-            exitButton.OnSelectedDelegate = onOption2_Select;
-            _choices.Add(exitButton);
+            MyMenuButton restartButton = new MyMenuButton("Restart Level", 1);
+            restartButton.Style = buttonStyle;
+            restartButton.Position = new Vector2(xCoord - 50, yCoord - 75);
+            restartButton.Size = new Vector2(500, 70);
+            restartButton.Visible = true;
+            restartButton.Folder = _parent;
+            restartButton.OnSelectedDelegate = onRestart_Select;
+            _choices.Add(restartButton);
             // Create our 'Main Menu' button
-            MyMenuButton oButton = new MyMenuButton("Main Menu", 2);
-            oButton.Style = buttonStyle;
-            oButton.Position = new Vector2(xCoord - 50, yCoord);
-            oButton.Size = new Vector2(500, 70);
-            oButton.Visible = true;
-            oButton.Folder = _parent;
-            oButton.OnSelectedDelegate = onOption3_Select;
-            _choices.Add(oButton);
+            MyMenuButton mainMenuButton = new MyMenuButton("Main Menu", 2);
+            mainMenuButton.Style = buttonStyle;
+            mainMenuButton.Position = new Vector2(xCoord - 50, yCoord);
+            mainMenuButton.Size = new Vector2(500, 70);
+            mainMenuButton.Visible = true;
+            mainMenuButton.Folder = _parent;
+            mainMenuButton.OnSelectedDelegate = onMainMenu_Select;
+            _choices.Add(mainMenuButton);
 
-            MyMenuButton eButton = new MyMenuButton("Exit Game", 3);
-            eButton.Style = buttonStyle;
-            eButton.Position = new Vector2(xCoord - 50, yCoord + 75);
-            eButton.Size = new Vector2(500, 70);
-            eButton.Visible = true;
-            eButton.Folder = _parent;
-            eButton.OnSelectedDelegate = onOption4_Select;
-            _choices.Add(eButton);
+            MyMenuButton exitGameButton = new MyMenuButton("Exit Game", 3);
+            exitGameButton.Style = buttonStyle;
+            exitGameButton.Position = new Vector2(xCoord - 50, yCoord + 75);
+            exitGameButton.Size = new Vector2(500, 70);
+            exitGameButton.Visible = true;
+            exitGameButton.Folder = _parent;
+            exitGameButton.OnSelectedDelegate = onExitGame_Select;
+            _choices.Add(exitGameButton);
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace DalteFen
         }
 
         #region Main menu button delegates
-        void onOption1_Select()
+        void onResume_Select()
         {
                 Game.Instance.TogglePause();
         }
@@ -307,7 +307,7 @@ namespace DalteFen
         /// The dialog is popped and the game unpaused before the level restarts. Unsaved cash from
         /// the attempt is cleared.
         /// </summary>
-        void onOption2_Select()
+        void onRestart_Select()
         {
             GUICanvas.Instance.PopDialogControl(Instance.GUI);
             Game.Instance.setPaused(false);
@@ -318,7 +318,7 @@ namespace DalteFen
         /// GameIsOver is set before the last scene is unloaded. The menu theme replaces the current
         /// music.
         /// </summary>
-        void onOption3_Select()
+        void onMainMenu_Select()
         {
             GUICanvas.Instance.PopDialogControl(Instance.GUI);
             Game.Instance.setPaused(false);
@@ -329,7 +329,7 @@ namespace DalteFen
             GamerClass.Instance.TempCash = 0;
         }
 
-        void onOption4_Select()
+        void onExitGame_Select()
         {
             Game.Instance.Exit();
         }
