@@ -49,11 +49,11 @@ namespace DalteFen
             inputMap.MoveManager = newMoveManager;
             // The player index picks which gamepad device is bound, e.g. player 0 binds
             // "gamepad0".
-            int count = Convert.ToInt32(Game.Instance.CurrentPlayer);
-            inputMap.Name = "Player Input Map " + count;
+            int playerNumber = Convert.ToInt32(Game.Instance.CurrentPlayer);
+            inputMap.Name = "Player Input Map " + playerNumber;
 
             // Find the player's gamepad device
-            int gamepadDevice = InputManager.Instance.FindDevice("gamepad" + count);
+            int gamepadDevice = InputManager.Instance.FindDevice("gamepad" + playerNumber);
 
             // Bind the confirm button
             inputMap.BindMove(gamepadDevice, (int)GamePadInput.A, MoveMapTypes.Button, 0);
@@ -72,15 +72,15 @@ namespace DalteFen
             {
                 ReadOnlyArray<MoveButton> buttons = move.Buttons;
 
-                MoveButton button4 = buttons[0];
-                if (button4.Pushed)
+                MoveButton button = buttons[0];
+                if (button.Pushed)
                 {
                     
                     // Only a fresh press counts: if A or Enter was already down on the previous
                     // tick, the press that opened this screen does not skip it at once.
                     if (previousState.Buttons.A != ButtonState.Pressed && !previousKeyboard.IsKeyDown(Keys.Enter))
                     {
-                        OnSplashFinished();
+                        OnScreenFinished();
                     }
                 }
             }
@@ -94,7 +94,7 @@ namespace DalteFen
         {
         }
 
-        public void OnSplashFinished()
+        public void OnScreenFinished()
         {
             // Clearing the move manager stops this screen's bindings from driving input once the
             // menu takes over.

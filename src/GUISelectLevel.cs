@@ -133,7 +133,7 @@ namespace DalteFen
 
                 // Equals the count of leading bought levels, because it returns the index of the
                 // first unbought one. With 2 bought, levels up to CreditsLevel + 2 are open.
-                int boughtModifier = refactorBoughtModifier();
+                int boughtModifier = firstUnboughtLevel();
                 // A level is locked if it lies past the bought range or past the one after the
                 // highest completed.
                 if (i > Game.Instance.CreditsLevel + boughtModifier || i > Game.Instance.highestLevelCompleted + 1)
@@ -258,7 +258,6 @@ namespace DalteFen
                 // because the test is >= 0.
                 if (GamerClass.Instance.GamerCash - _buyLevels[currentChoice - Game.Instance.CreditsLevel - 1].LevelCost >= 0 & !_buyLevels[currentChoice - Game.Instance.CreditsLevel - 1].IsBought)
                 {
-                    refactorBoughtModifier();
                     GamerClass.Instance.GamerCash -= _buyLevels[currentChoice - Game.Instance.CreditsLevel - 1].LevelCost;
                     // Hidden for this frame. ProcessTick shows it again on the next tick.
                     cashText.Visible = false;
@@ -268,7 +267,6 @@ namespace DalteFen
                     _buyLevels[currentChoice - Game.Instance.CreditsLevel - 1].IsBought = true;
                     _levelChoices[currentChoice].Image.Bitmap = "data\\images\\Level_Button_Unlocked.png";
                     _levelChoices[currentChoice].ButtonText = "";
-                    refactorBoughtModifier();
                     canSelect = true;
                 }
                 else if (_buyLevels[currentChoice - Game.Instance.CreditsLevel - 1].IsBought)
@@ -298,7 +296,7 @@ namespace DalteFen
         /// Returns the index of the first unbought level, or Count when all are bought. For [true,
         /// true, false] it returns 2.
         /// </summary>
-        private int refactorBoughtModifier()
+        private int firstUnboughtLevel()
         {
             for (int i = 0; i < _buyLevels.Count; i++)
             {
@@ -327,7 +325,7 @@ namespace DalteFen
         /// </summary>
         private int levelConstrainments()
         {
-            int boughtModifier = refactorBoughtModifier();
+            int boughtModifier = firstUnboughtLevel();
             // This branch covers the equality case too, so the next check is never reached.
             if (Game.Instance.highestLevelCompleted <= Game.Instance.CreditsLevel)
             {

@@ -14,10 +14,10 @@ namespace DalteFen
 
         public GuiSplashScreen(string ImagePath)
         {
-            GUIStyle beigeStyle = new GUIStyle();
-            beigeStyle.IsOpaque = true;//background becomes black
+            GUIStyle letterBoxStyle = new GUIStyle();
+            letterBoxStyle.IsOpaque = true;//background becomes black
             GUIControl gc = new GUIControl();
-            gc.Style = beigeStyle;
+            gc.Style = letterBoxStyle;
             // An opaque letterbox control fills the area outside the 800x600 content with black.
             GUICanvas.Instance.LetterBoxControl = gc;
             gc.Size = new Vector2(1280, 720);

@@ -63,7 +63,7 @@ namespace DalteFen
                  * provided that they are releasd when the Ixbebex is in the 
                  * air.
                  */
-                bool pastMidOfAnimationDown = false;
+                bool movingDown = false;
                 // Down takes priority over up when both are pressed.
                 if (move.Sticks[0].Y < -0.25 || move.Buttons[4].Pushed)
                 {
@@ -72,7 +72,7 @@ namespace DalteFen
 
                     // Records that down was held this tick, so a jump in the same tick also
                     // performs _jumpDown.
-                    pastMidOfAnimationDown = true;
+                    movingDown = true;
 
                 }
                 else
@@ -96,7 +96,7 @@ namespace DalteFen
                 {
                     _jump();
 
-                    if (pastMidOfAnimationDown)
+                    if (movingDown)
                     {
                         _jumpDown();
                     }
@@ -146,11 +146,11 @@ namespace DalteFen
             inputMap.MoveManager = newMoveManager;
             // The player index selects the gamepad, e.g. player 1 uses "gamepad1". The keyboard is
             // shared by all players.
-            int count = Convert.ToInt32(Game.Instance.CurrentPlayer);
-            inputMap.Name = "Player Input Map " + count;
+            int playerNumber = Convert.ToInt32(Game.Instance.CurrentPlayer);
+            inputMap.Name = "Player Input Map " + playerNumber;
 
             // Find the player's device input for keys and gamepad
-            int gamepadDevice = InputManager.Instance.FindDevice("gamepad"+count);
+            int gamepadDevice = InputManager.Instance.FindDevice("gamepad"+playerNumber);
             int keyboardDevice = InputManager.Instance.FindDevice("keyboard");
 
             // Bind controller input methods for jumping, movement and pausing

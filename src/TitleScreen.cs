@@ -31,7 +31,7 @@ namespace DalteFen
         int timeOut = 0;
         bool flashing = true;
         /// <summary>
-        /// Guards getSaveDevice so it is called only once, even though OnSplashFinished can run on
+        /// Guards getSaveDevice so it is called only once, even though SignInAndLoad can run on
         /// every tick.
         /// </summary>
         bool runOnce = true;
@@ -100,7 +100,7 @@ namespace DalteFen
             // they succeed.
             if (!Game.Instance.NeedsPlayer)
             {
-                OnSplashFinished();   
+                SignInAndLoad();   
             }
         }
 
@@ -108,7 +108,7 @@ namespace DalteFen
         {
         }
 
-        public void OnSplashFinished()
+        public void SignInAndLoad()
         {
             SignedInGamer gamer = Gamer.SignedInGamers[Game.Instance.CurrentPlayer];
 
@@ -144,7 +144,7 @@ namespace DalteFen
                     Game.StorageDevice.Load("Save", Gamer.SignedInGamers[Game.Instance.CurrentPlayer].Gamertag + ".sav", Game.Instance.doLoad);
 
                     // Removing this object from the tick list stops further calls to
-                    // OnSplashFinished after the switch to the menu.
+                    // SignInAndLoad after the switch to the menu.
                     ProcessList.Instance.RemoveObject(this);
                     GUICanvas.Instance.SetContentControl(new GuiMainMenu());
                 }
