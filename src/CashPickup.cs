@@ -31,7 +31,6 @@ namespace DalteFen
             {
                 if (ourObject.TestObjectType(PlatformerData.CollectibleObjectType))
                 {
-                    PlayerDragonActorComponent player = (PlayerDragonActorComponent)actor;
                     // The cash is added before true is returned, so each accepted pickup adds
                     // exactly cashValue.
                     GamerClass.Instance.TempCash += cashValue; // Increase cash amount

@@ -578,9 +578,8 @@ namespace DalteFen
             }
             else if (levelCounter == creditsLevel && !GamerClass.Instance.CompletedGame)
             {
-                // 27 equals creditsLevel, so finishing the credits level in order sets
-                // CompletedGame.
-                if (highestLevelCompleted == 27)
+                // Finishing the credits level in order sets CompletedGame.
+                if (highestLevelCompleted == creditsLevel)
                 {
                     GamerClass.Instance.CompletedGame = true;
                     LoadMainMenu(false);
@@ -758,11 +757,6 @@ namespace DalteFen
                 SoundManager.Instance.RegisterSoundGroup("general", "data\\sound\\General.xwb", "data\\sound\\General.xsb");
                 SoundManager.Instance.RegisterSoundGroup("menu", "data\\sound\\Menus.xwb", "data\\sound\\Menus.xsb");
             }
-            else
-            {
-                string curr = System.IO.Path.GetFullPath("data");
-            }
-            string curr2 = System.IO.Path.GetFullPath("data\\sound\\xbox\\DalteFen.xgs");
 
             _musicCategory = Engine.SFXDevice.GetCategory("Music");
             

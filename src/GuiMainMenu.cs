@@ -261,7 +261,7 @@ namespace DalteFen
                     // The move manager is cleared before the action runs so this menu stops
                     // receiving moves once another screen takes over.
                     ProcessList.Instance.ClearMoveManager(ProcessList.Instance.GetMoveManager(this));
-                    ((MyMenuButton)_buttons[b.getID]).OnSelectedDelegate();
+                    _buttons[b.getID].OnSelectedDelegate();
                 }
             }
         }
@@ -278,7 +278,7 @@ namespace DalteFen
         {
             Game.StorageDevice.Load("Save", Game.Instance.SignedInTag + ".sav", new EasyStorage.FileAction(Game.Instance.doLoad));
             // Credits are played as a level, so the menu flag is cleared here.
-            Game.Instance.loadLevel("Credits", 27);
+            Game.Instance.loadLevel("Credits", Game.Instance.CreditsLevel);
             Game.Instance._inMenu = false;
         }
 
