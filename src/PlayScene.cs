@@ -80,11 +80,11 @@ namespace DalteFen
 
             // A separate style from the lives text, so the cash text can be restyled without
             // affecting the lives text.
-            GUITextStyle textStyle2 = new GUITextStyle();
-            textStyle2.FontType = "data\\font\\LivesFont";
-            textStyle2.TextColor[CustomColor.ColorBase] = Color.White;
-            textStyle2.SizeToText = true;
-            textStyle2.Alignment = TextAlignment.JustifyLeft;
+            GUITextStyle cashTextStyle = new GUITextStyle();
+            cashTextStyle.FontType = "data\\font\\LivesFont";
+            cashTextStyle.TextColor[CustomColor.ColorBase] = Color.White;
+            cashTextStyle.SizeToText = true;
+            cashTextStyle.Alignment = TextAlignment.JustifyLeft;
 
             _livesText = new GUIText();
             _livesText.Name = "LivesText";
@@ -123,7 +123,7 @@ namespace DalteFen
             _cashText = new GUIText();
             _cashText.Name = "CashText";
             _cashText.Position = new Vector2(410, 47);
-            _cashText.Style = textStyle2;
+            _cashText.Style = cashTextStyle;
             _cashText.Text = "0";
             _cashText.Visible = true;
 
